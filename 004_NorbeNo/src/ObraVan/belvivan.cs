@@ -1,0 +1,382 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Text;
+using System.Text.RegularExpressions;
+using ICSharpCode.SharpZipLib.Zip;
+
+namespace ObraVan
+{
+    public class qdEncrypt
+    {
+        [DllImport("kernel32.dll", EntryPoint = "CopyMemory")]
+        public static extern void CopyMemory(byte[] Destination, byte[] Source, int Length);
+
+        /// <summary>
+        /// Zips the fixed control file under routePath into Zipedfiledname, then rewrites that zip
+        /// as Head + zip + Tail, so the output is always 512 bytes longer than the zip. For
+        /// example, a 1000 byte zip gives a 1512 byte file.
+        /// </summary>
+        public static void Encrypt(string routePath, string Zipedfiledname, string password, bool fromTB)
+        {
+            byte[] Head = new byte[256];
+            byte[] Tail = new byte[256];
+            byte[] BYTE64 = new byte[1];
+            long Len = 0;
+            byte[] fileData;
+           
+            // fromTB picks which control file name is packed. Both branches share the same steps
+            // otherwise.
+            if(fromTB)
+            {
+                string filesPath = routePath;
+                ArrayList ZIPFILES_LIST = new ArrayList();
+                ZIPFILES_LIST.Add(routePath + "\\EflexLabelBar.ocx");
+                // The archive comment is the local time as text, so two runs on the same input
+                // never produce identical bytes.
+                MakeZipFile(filesPath, ZIPFILES_LIST.ToArray(typeof(string)) as string[], Zipedfiledname, 6, password, DateTime.Now.ToString());
+                Len = new FileInfo(routePath + "\\EflexLabelBar.ocx").Length;
+                fileData = GetFileData(routePath + "\\EflexLabelBar.ocx");
+            }
+            else
+            {
+                string filesPath = routePath;
+                ArrayList ZIPFILES_LIST = new ArrayList();
+                ZIPFILES_LIST.Add(routePath + "\\EflexsLabelBar.ocx");
+                MakeZipFile(filesPath, ZIPFILES_LIST.ToArray(typeof(string)) as string[], Zipedfiledname, 6, password, DateTime.Now.ToString());
+                Len = new FileInfo(routePath + "\\EflexsLabelBar.ocx").Length;
+                fileData = GetFileData(routePath + "\\EflexsLabelBar.ocx");
+            }
+
+            // This reads back the finished zip, not the source file. Len from the source file only
+            // chooses how the padding is built.
+            byte[] t_file = GetFileData(Zipedfiledname);
+
+            if (Len > 256)
+            {
+                Buffer.BlockCopy(t_file, 0, Head, 0, 256);
+                // The tail is the 256 bytes that end one byte before the zip's last byte. For a
+                // 1000 byte zip these are bytes 743 to 998.
+                Buffer.BlockCopy(t_file, t_file.Length - 257, Tail, 0, 256);
+            }
+            else if (Len < 64)
+            {
+                // For small sources, the head is the zip's start padded to 64 bytes and then
+                // repeated four times. The tail is a copy of the head.
+                Buffer.BlockCopy(t_file, 0, Head, 0, t_file.Length);
+                Buffer.BlockCopy(BYTE64, 0, Head, t_file.Length, 64 - t_file.Length);
+                Buffer.BlockCopy(Head, 0, Head, 64, 64);
+                Buffer.BlockCopy(Head, 0, Head, 128, 64);
+                Buffer.BlockCopy(Head, 0, Head, 192, 64);
+                Buffer.BlockCopy(Head, 0, Tail, 0, 256);
+            }
+            else
+            {
+                // For mid-size sources, both the head and the tail are one 64 byte slice repeated
+                // four times to fill 256 bytes.
+                Buffer.BlockCopy(t_file, 0, Head, 0, 64);
+                Buffer.BlockCopy(t_file, 0, Head, 64, 64);
+                Buffer.BlockCopy(t_file, 0, Head, 128, 64);
+                Buffer.BlockCopy(t_file, 0, Head, 192, 64);
+                Buffer.BlockCopy(t_file, t_file.Length - 65, Tail, 0, 64);
+                Buffer.BlockCopy(t_file, t_file.Length - 65, Tail, 64, 64);
+                Buffer.BlockCopy(t_file, t_file.Length - 65, Tail, 128, 64);
+                Buffer.BlockCopy(t_file, t_file.Length - 65, Tail, 192, 64);
+            }
+
+            // The layout is the head, then the zip itself, then the tail. Reading it back means
+            // skipping 256 bytes at each end.
+            byte[] DATA = new byte[Head.Length + Tail.Length + t_file.Length];
+            Buffer.BlockCopy(Head, 0, DATA, 0, Head.Length);
+            Buffer.BlockCopy(t_file, 0, DATA, Head.Length, t_file.Length);
+            Buffer.BlockCopy(Tail, 0, DATA, Head.Length + t_file.Length, Tail.Length);
+
+            // This overwrites the plain zip at the same path, so only the padded form stays on
+            // disk.
+            File.WriteAllBytes(Zipedfiledname, DATA);
+        }
+        /// <summary>
+        /// Returns the whole file as one buffer, or null if reading fails. The stream is closed on
+        /// every path.
+        /// </summary>
+        protected static byte[] GetFileData(string fileUrl) 
+        {
+            FileStream fs = new FileStream(fileUrl, FileMode.Open, FileAccess.Read);
+            try
+            {
+                byte[] buffur = new byte[fs.Length];
+                fs.Read(buffur, 0, (int)fs.Length);
+                return buffur;
+            }
+            catch (Exception) 
+            {
+                return null;
+            }
+            finally
+            {
+                if (fs != null)
+                {
+
+                    //关闭资源
+
+                    fs.Close();
+                }
+            }
+        }
+        protected byte[] AuthGetFileData(string fileUrl)
+        {
+            using (FileStream fs = new FileStream(fileUrl, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            {
+                byte[] buffur = new byte[fs.Length];
+                using (BinaryWriter bw = new BinaryWriter(fs))
+                {
+                    bw.Write(buffur);
+                    bw.Close();
+                }
+                return buffur;
+            }
+        }
+        /// <summary>
+        /// Returns an empty string on success and a message string when the target path is
+        /// rejected. Any other failure deletes the target and rethrows.
+        /// </summary>
+        public static string MakeZipFile(string routePath, string[] filenameToZip, string Zipedfiledname, int CompressionLevel, string password, string comment)
+        {
+           
+            try
+            {
+                // Accepts only a drive-letter path or a UNC path. Anything else is rejected before
+                // the file is opened.
+                string pattern = @"^(([a-zA-Z]:)|(\\{2}\w+)\$?)(\\(\w[\w   ]*.*))";//文件路径正则表达式  
+                Regex r = new Regex(pattern);
+                if (!r.Match(Zipedfiledname).Success)
+                {
+                    File.Delete(Zipedfiledname);
+                    return "压缩文件的路径有误!";
+                }
+                // OpenOrCreate does not truncate, so writing starts at the front of any existing
+                // file.
+                ZipOutputStream zipOutputStream = new ZipOutputStream(System.IO.File.Open(Zipedfiledname, FileMode.OpenOrCreate));         
+                // A null or empty password leaves the archive unencrypted.
+                if ((password != null) && (password.Length > 0))
+                {
+                    zipOutputStream.Password = password;
+                }
+
+                if ((comment != null) && (comment.Length > 0))
+                {
+                    zipOutputStream.SetComment(comment);
+                }
+                /* 此属性用来设置输出流中的压缩均衡性：“0“代表了最不均衡的压缩性，“9”共有10个压缩均衡级次*/
+                zipOutputStream.SetLevel(CompressionLevel);
+
+                foreach (string temp in filenameToZip)
+                {
+                    string fileToZip = temp;
+                    //初始化一个 FileStream，以便打开要压缩的文件  
+                    Application.DoEvents();
+                    // Application.DoEvents keeps the calling form responsive between files.
+                    FileStream fs = File.OpenRead(fileToZip);
+
+                    //有关创建和添加ZipEntry，参考MSDN  
+                    ZipEntry zipEntry = new ZipEntry(fileToZip.Substring(routePath.Length));
+                    zipEntry.DateTime = DateTime.Now;
+                    zipEntry.Size = fs.Length;
+                    zipOutputStream.PutNextEntry(zipEntry);
+                    
+                    if (!r.Match(Zipedfiledname).Success)
+                    {
+                        File.Delete(Zipedfiledname);
+                        return "压缩文件目标路径不存在!";
+                    }
+
+                    //从zip节点开始创建byte数组用于内存物理接口存储   
+                    byte[] buffer = new byte[2048];
+                    int sizeRead = 0;
+                    try
+                    {
+                        // The loop ends on the zero-byte read. That final Write of zero bytes has
+                        // no effect.
+                        do
+                        {
+                            sizeRead = fs.Read(buffer, 0, buffer.Length);
+                            zipOutputStream.Write(buffer, 0, sizeRead);
+                        }
+                        while (sizeRead > 0);
+                    }
+                    catch(Exception ex)
+                    {
+                        throw ex;
+                    }
+
+                fs.Close();
+                }
+                // Finish writes the central directory. Without it the archive cannot be read.
+                zipOutputStream.Finish();
+                zipOutputStream.Close();
+            }
+            catch (Exception ex)
+            {
+                File.Delete(Zipedfiledname);
+                throw ex;
+            }
+            return "";
+        }
+
+        /// <summary>  
+        /// 把文件流闭成一个zip包文件  
+        /// </summary>  
+        /// <param name="filesPath">待压缩的文件或者文件夹路径（绝对路径）</param>  
+        /// <param name="zipFilePath">生成压缩文件的名称和路径（绝对路径）</param>  
+        private static void CreateZipFile(string filesPath, string zipFilePath)
+        {
+            if (!Directory.Exists(filesPath))
+            {
+                Console.WriteLine("Cannot find directory '{0}'", filesPath);
+                return;
+            }
+            try
+            {
+                List<string> filesList = new List<string>();
+                //没有文件夹只有文件时  
+                string[] filesOne = Directory.GetFiles(filesPath);
+                foreach (string fileOne in filesOne)
+                {
+                    filesList.Add(fileOne);
+                }
+                //包含文件夹一层嵌套文件夹 
+                string[] directs = Directory.GetDirectories(filesPath);
+                foreach (string direct in directs)
+                {
+                    string[] filesTwo = Directory.GetFiles(direct);
+                    foreach (string fileTwo in filesTwo)
+                    {
+                        filesList.Add(fileTwo);
+                    }
+                }
+                //压缩   
+                string reDirectory = filesPath + @"\";
+                using (ZipOutputStream zipOutStream = new ZipOutputStream(File.Create(zipFilePath)))
+                {
+                    zipOutStream.SetLevel(9);   // 压缩质量和压缩速度的平衡点  
+                    byte[] buffer = new byte[4096];
+                    foreach (string file in filesList)
+                    {
+                        // Entry names are made relative by removing the root path plus the
+                        // separator.
+                        ZipEntry entry = new ZipEntry(file.Replace(reDirectory, string.Empty));
+                        entry.DateTime = DateTime.Now;
+                        zipOutStream.PutNextEntry(entry);
+
+                        using (FileStream fs = File.OpenRead(file))
+                        {
+                            int sourceBytes;
+                            do
+                            {
+                                sourceBytes = fs.Read(buffer, 0, buffer.Length);
+                                zipOutStream.Write(buffer, 0, sourceBytes);
+                            } while (sourceBytes > 0);
+                        }
+                    }
+                    foreach (string direct in directs)
+                    {
+                        // The trailing slash makes the zip treat this entry as a folder.
+                        ZipEntry zipDirect = new ZipEntry(direct.Replace(reDirectory, string.Empty) + "/");//创建空文件夹
+                        zipOutStream.PutNextEntry(zipDirect);
+                    }
+                    zipOutStream.Finish();
+                    zipOutStream.Close();
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Exception during processing {0}", ex);
+            }
+        }
+    }
+}
+
+namespace NorbeNo
+{
+    using AlvorioXSDCheck;
+
+    /// <summary>
+    /// With no class interface, COM clients reach this type only through IYtXceedCompressClass.
+    /// </summary>
+    [ClassInterfaceAttribute(ClassInterfaceType.None)] 
+    public class ytXceedCompressClass : IYtXceedCompressClass
+    {
+        private ProcessDelegate delProcess = null;
+        public ytXceedCompressClass()
+        {
+        }
+        #region IYtXceedCompressClass 成员
+        public void ZipToubiaoXML(string orgf, string tof)
+        {
+            // Bid files are packed with fromTB set to true, and tender files with it set to false.
+            ObraVan.qdEncrypt.Encrypt(orgf,tof,"ZIP_PASSWORD_PLACEHOLDER",true);
+        }
+        public void ZipZhaobiaoXML(string orgf, string tof)
+        {
+            ObraVan.qdEncrypt.Encrypt(orgf,tof,"ZIP_PASSWORD_PLACEHOLDER",false);
+        }
+        /// <summary>
+        /// ptr holds a native function pointer, which is wrapped as a ProcessDelegate and stored.
+        /// </summary>
+        public void SetDelegate(long ptr)
+        {
+            IntPtr unmanaged = new IntPtr(ptr);
+            delProcess = (ProcessDelegate)System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(unmanaged, typeof(ProcessDelegate));
+        }
+
+        /// <summary>
+        /// Each UTF-16 code unit becomes "u" plus four hex digits, high byte first. For example,
+        /// "A" becomes "u0041".
+        /// </summary>
+        private string StringToUnicode(string value)
+        {
+            //先把строка转为byte数组
+            byte[] bytes = Encoding.Unicode.GetBytes(value);
+            StringBuilder stringBuilder = new StringBuilder();
+            for (int i = 0; i < bytes.Length; i += 2)
+            {
+                //取两个字符，每个字符都是右对齐
+                stringBuilder.AppendFormat("u{0}{1}", bytes[i + 1].ToString("x").PadLeft(2, '0'), bytes[i].ToString("x").PadLeft(2, '0'));
+            }
+            return stringBuilder.ToString();
+        }
+
+        public string CheckToubiaoFileFormat(string aToubiaoXML, string aDiQuCode, string aProjectType, string aBiaoDuanType, string aFileType, string aZBTempCode)
+        {
+            string re = "";
+            List<string> lstRe = new FileXSDCheck().CheckXSDFile(aToubiaoXML, aDiQuCode, aProjectType, aBiaoDuanType, aFileType, aZBTempCode, "", "", "", out re);
+            // If there are no errors, the result is "0". Otherwise it is the error texts joined by
+            // "|".
+            string returnStr = lstRe.Count.ToString();
+            for (int i = 0; i < lstRe.Count;i++ )
+            {
+                if (i == 0)
+                    returnStr = lstRe[i];
+                else
+                    returnStr += "|" + lstRe[i];
+            }
+            return returnStr;
+        }
+
+        /// <summary>
+        /// The hash input is the converted name, then the fixed text, then the key. Changing this
+        /// order changes every signature.
+        /// </summary>
+        public string MD5Encrypt(string aMC,string aTbzj,string aFixStr)
+        {
+            string str1 = StringToUnicode(aMC);
+            return AlvorioTBTool.Bizlogic.ComFunction.GetMD5(str1 + aFixStr + aTbzj);
+        }
+        #endregion
+    }
+}
+
+public delegate void ProcessDelegate(long ptr, long len);
