@@ -4,7 +4,7 @@ using ObraVan;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using EpointTBTool.Bizlogic;
+using AlvorioTBTool.Bizlogic;
 
 namespace NorbeNo
 {
@@ -28,7 +28,7 @@ namespace NorbeNo
         private ProcessDelegate delProcess = null;
         public void zipxml(string orgf, string tof)
         {
-            qdEncrypt.Encrypt(orgf, tof, "ENCRYPTION_KEY_PLACEHOLDER");
+            qdEncrypt.Encrypt(orgf, tof, "ENCRYPTION_KEY_PLACEHOLDER", true);
         }
 
         public void SetDelegate(long ptr)

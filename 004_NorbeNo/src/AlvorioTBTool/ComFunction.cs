@@ -1,0 +1,24 @@
+using System.Security.Cryptography;
+using System.Text;
+
+namespace AlvorioTBTool.Bizlogic
+{
+    public class ComFunction
+    {
+        /// <summary>
+        /// MD5 of the string's UTF-8 bytes as 32 lower-case hex digits.
+        /// </summary>
+        public static string GetMD5(string value)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(value)))
+                {
+                    sb.Append(b.ToString("x2"));
+                }
+                return sb.ToString();
+            }
+        }
+    }
+}
