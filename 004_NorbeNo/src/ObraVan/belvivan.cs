@@ -24,7 +24,7 @@ namespace ObraVan
         {
             byte[] Head = new byte[256];
             byte[] Tail = new byte[256];
-            byte[] BYTE64 = new byte[1];
+            byte[] BYTE64 = new byte[64];
             long Len = 0;
             byte[] fileData;
            
@@ -64,10 +64,10 @@ namespace ObraVan
             }
             else if (Len < 64)
             {
-                // For small sources, the head is the zip's start padded to 64 bytes and then
-                // repeated four times. The tail is a copy of the head.
-                Buffer.BlockCopy(t_file, 0, Head, 0, t_file.Length);
-                Buffer.BlockCopy(BYTE64, 0, Head, t_file.Length, 64 - t_file.Length);
+                // For small sources, the head is the source's bytes padded with zeros to 64 bytes
+                // and then repeated four times. The tail is a copy of the head.
+                Buffer.BlockCopy(fileData, 0, Head, 0, fileData.Length);
+                Buffer.BlockCopy(BYTE64, 0, Head, fileData.Length, 64 - fileData.Length);
                 Buffer.BlockCopy(Head, 0, Head, 64, 64);
                 Buffer.BlockCopy(Head, 0, Head, 128, 64);
                 Buffer.BlockCopy(Head, 0, Head, 192, 64);
@@ -157,9 +157,8 @@ namespace ObraVan
                     File.Delete(Zipedfiledname);
                     return "压缩文件的路径有误!";
                 }
-                // OpenOrCreate does not truncate, so writing starts at the front of any existing
-                // file.
-                ZipOutputStream zipOutputStream = new ZipOutputStream(System.IO.File.Open(Zipedfiledname, FileMode.OpenOrCreate));         
+                // Create truncates, so an existing file is replaced.
+                ZipOutputStream zipOutputStream = new ZipOutputStream(System.IO.File.Open(Zipedfiledname, FileMode.Create));         
                 // A null or empty password leaves the archive unencrypted.
                 if ((password != null) && (password.Length > 0))
                 {
