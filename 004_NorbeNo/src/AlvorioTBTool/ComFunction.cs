@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -12,12 +13,7 @@ namespace AlvorioTBTool.Bizlogic
         {
             using (MD5 md5 = MD5.Create())
             {
-                StringBuilder sb = new StringBuilder();
-                foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(value)))
-                {
-                    sb.Append(b.ToString("x2"));
-                }
-                return sb.ToString();
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(value))).Replace("-", "").ToLower();
             }
         }
     }
