@@ -122,7 +122,7 @@ namespace TestDll
             }
 
             //保存excel表格
-            using (FileStream file = File.OpenWrite(resultFile))
+            using (FileStream file = File.Create(resultFile))
             {
                 hssfworkbook.Write(file);
             }
@@ -145,14 +145,14 @@ namespace TestDll
                 int position2 = s.IndexOf("</u>", i);
                 if (position1 > -1 && position2 > -1)
                 {
-                    rstr = rstr + s.Substring(i, position1);
+                    rstr = rstr + s.Substring(i, position1 - i);
                     s = s.Substring(0, position1) + s.Substring(position1 + 3, s.Length - position1 - 3);//删除<u>
                     // The closing tag is searched again because removing "<u>" moved it three
                     // characters to the left.
                     position2 = s.IndexOf("</u>", i);
                     if (position2 > -1)
                     {
-                        rstr = rstr + s.Substring(i, position1);
+                        rstr = rstr + s.Substring(i, position1 - i);
                         s = s.Substring(0, position2) + s.Substring(position2 + 4, s.Length - position2 - 4);//删除</u>
                     }
                     alist1.Add(position1);
