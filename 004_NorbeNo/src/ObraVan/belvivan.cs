@@ -51,11 +51,11 @@ namespace ObraVan
                 fileData = GetFileData(routePath + "\\EflexsLabelBar.ocx");
             }
 
-            // This reads back the finished zip, not the source file. Len from the source file only
-            // chooses how the padding is built.
+            // This reads back the finished zip, not the source file. Len from the source file
+            // chooses how the padding is built; a zip too short for 257 bytes takes the 64 byte one.
             byte[] t_file = GetFileData(Zipedfiledname);
 
-            if (Len > 256)
+            if (Len > 256 && t_file.Length > 256)
             {
                 Buffer.BlockCopy(t_file, 0, Head, 0, 256);
                 // The tail is the 256 bytes that end one byte before the zip's last byte. For a
@@ -131,10 +131,10 @@ namespace ObraVan
             using (FileStream fs = new FileStream(fileUrl, FileMode.OpenOrCreate, FileAccess.ReadWrite))
             {
                 byte[] buffur = new byte[fs.Length];
-                using (BinaryWriter bw = new BinaryWriter(fs))
+                using (BinaryReader br = new BinaryReader(fs))
                 {
-                    bw.Write(buffur);
-                    bw.Close();
+                    br.Read(buffur, 0, buffur.Length);
+                    br.Close();
                 }
                 return buffur;
             }
