@@ -1,5 +1,5 @@
 // Stand-in for the DotZLibCompressor library, which is not served by any registry: only the two
-// members that 001_TestDll calls, handing the zlib work on to SharpZipLib.
+// members that TestDll calls, handing the zlib work on to SharpZipLib.
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 
