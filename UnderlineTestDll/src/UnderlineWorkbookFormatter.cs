@@ -84,7 +84,7 @@ namespace TestDll
                                         font2.Underline = FontUnderlineType.Single;
                                         font2.FontName = font.FontName;
                                         font2.FontHeight = font.FontHeight;
-                                        font2.Color = 9;
+                                        font2.Color = IndexedColors.White.Index;
 
                                         // The cell's own font goes over the whole text first, so
                                         // unmarked characters keep it and only the spans below get
