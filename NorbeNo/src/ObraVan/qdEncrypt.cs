@@ -32,21 +32,19 @@ namespace ObraVan
             // otherwise.
             if(fromTB)
             {
-                string filesPath = routePath;
                 ArrayList ZIPFILES_LIST = new ArrayList();
                 ZIPFILES_LIST.Add(routePath + "\\EflexLabelBar.ocx");
                 // The archive comment is the local time as text, so two runs on the same input
                 // never produce identical bytes.
-                MakeZipFile(filesPath, ZIPFILES_LIST.ToArray(typeof(string)) as string[], Zipedfiledname, 6, password, DateTime.Now.ToString());
+                MakeZipFile(routePath, ZIPFILES_LIST.ToArray(typeof(string)) as string[], Zipedfiledname, 6, password, DateTime.Now.ToString());
                 Len = new FileInfo(routePath + "\\EflexLabelBar.ocx").Length;
                 fileData = GetFileData(routePath + "\\EflexLabelBar.ocx");
             }
             else
             {
-                string filesPath = routePath;
                 ArrayList ZIPFILES_LIST = new ArrayList();
                 ZIPFILES_LIST.Add(routePath + "\\EflexsLabelBar.ocx");
-                MakeZipFile(filesPath, ZIPFILES_LIST.ToArray(typeof(string)) as string[], Zipedfiledname, 6, password, DateTime.Now.ToString());
+                MakeZipFile(routePath, ZIPFILES_LIST.ToArray(typeof(string)) as string[], Zipedfiledname, 6, password, DateTime.Now.ToString());
                 Len = new FileInfo(routePath + "\\EflexsLabelBar.ocx").Length;
                 fileData = GetFileData(routePath + "\\EflexsLabelBar.ocx");
             }
@@ -172,9 +170,8 @@ namespace ObraVan
                 /* 此属性用来设置输出流中的压缩均衡性：“0“代表了最不均衡的压缩性，“9”共有10个压缩均衡级次*/
                 zipOutputStream.SetLevel(CompressionLevel);
 
-                foreach (string temp in filenameToZip)
+                foreach (string fileToZip in filenameToZip)
                 {
-                    string fileToZip = temp;
                     //初始化一个 FileStream，以便打开要压缩的文件  
                     Application.DoEvents();
                     // Application.DoEvents keeps the calling form responsive between files.
