@@ -22,8 +22,7 @@ namespace YtBae64
         public string YtFiletobase64(string Fpath)
         {
             var buffer = File.ReadAllBytes(Fpath);
-            string base64str = Convert.ToBase64String(buffer);
-            return base64str;
+            return Convert.ToBase64String(buffer);
         }
 
         public void Ytbase64toFile(string Tofpath,string base64str)
