@@ -54,7 +54,7 @@ namespace TestDll
                                 try
                                 {
                                     cell = row.Cells[cellIndex];
-                                    HSSFFont font = (HSSFFont)cell.CellStyle.GetFont(hssfworkbook);//原格式
+                                    IFont font = cell.CellStyle.GetFont(hssfworkbook);//原格式
                                     stemp = cell.ToString();
                                     // A value shorter than five characters makes Substring throw,
                                     // and the catch below then skips that cell untouched.
@@ -72,8 +72,8 @@ namespace TestDll
 
                                     if (alist1.Count > 0)//表格有下划线
                                     {
-                                        HSSFFont font1 = (HSSFFont)hssfworkbook.CreateFont();//设置下划线格式
-                                        HSSFFont font2 = (HSSFFont)hssfworkbook.CreateFont();//整个下划线格式
+                                        IFont font1 = hssfworkbook.CreateFont();//设置下划线格式
+                                        IFont font2 = hssfworkbook.CreateFont();//整个下划线格式
                                         HSSFRichTextString textSet = new HSSFRichTextString(stemp);//创建字符串
 
                                         font1.Underline = FontUnderlineType.Single;
